@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class GCMManager : MonoBehaviour
+{
+	private AndroidJavaObject	m_curActivity;
+	private string	m_regId = string.Empty;
+	
+	public string RegId
+	{
+		get { return m_regId; }
+		set { m_regId = value; }
+	}
+	
+	public static GCMManager Instance = null;
+	
+	// Use this for initialization
+	void Awake () 
+	{
+		if(Instance == null)
+			Instance = this;
+		
+		AndroidJavaClass _jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		m_curActivity = _jc.GetStatic<AndroidJavaObject>("currentActivity");
+	}
+	
+	void OnDestory()
+	{
+		if(Instance == this)
+			Instance = null;
+	}
+	
+	public void GetRegistrationId()
+	{
+		if (m_curActivity != null)
+		{
+			m_curActivity.Call("GetRegistrationId");
+		}
+	}
+	
+	public void SetRegistrationId(string arg)
+	{
+		if(arg != string.Empty)
+		{
+			RegId = arg;
+		}
+	}
+	
+	public void Destroy()
+	{
+		if (m_curActivity != null)
+		{
+			m_curActivity.Call("Destroy");
+		}
+	}
+}
