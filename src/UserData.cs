@@ -551,7 +551,7 @@ public class UserData : MonoBehaviour
 		m_rank.Save();
 		m_friend.Save();
 		m_friendFacebook.Save();
-		m_achievement.Load();
+		m_achievement.Save();
 		m_userLog.Save();
 		m_userStuff.Save();
 		

@@ -1,0 +1,6 @@
+/*
+ * A platform achievement.
+ */
+public class CSVAchievementInfo {
+	public int key;
+}

@@ -1,0 +1,7 @@
+// Store the build is sold in; NetworkManager reports it as int (Market).
+public enum MarketCode
+{
+	GOOGLE,
+	APPLE,
+	CHINA,
+}

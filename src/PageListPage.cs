@@ -1,0 +1,8 @@
+/*
+ * Base of the lobby's pages that LobbyStage switches (PagePVP).
+ */
+using UnityEngine;
+
+public class PageListPage : MonoBehaviour
+{
+}
