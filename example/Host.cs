@@ -42,17 +42,28 @@ public static class Host
 		{
 			GameObject other = Find(w[2]) ?? FindTag(w[2]);
 			if (other == null) { other = new GameObject(w[2]); other.tag = w[2]; other.AddComponent<BoxCollider2D>(); }
+			// Both sides hear of it, as from the physics engine; an object without scripts has nothing to hear it.
 			if (w[0] == "collide") target.SendMessage("OnCollisionEnter2D", new Collision2D(other));
 			else target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+			if (other.GetComponent<MonoBehaviour>() == null) return;
+			if (w[0] == "collide") other.SendMessage("OnCollisionEnter2D", new Collision2D(target));
+			else other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());
 			return;
 		}
 		else if (w[0] == "print" && w.Length == 2) { StringBuilder sb = new StringBuilder(); Print(target, 0, sb); Console.Write(sb); return; }
 		Console.WriteLine("error: unknown command " + w[0]);
 	}
 
-	// An active object of that name first, else an inactive one.
+	// An active object of that name first, else an inactive one; "Parent/Child" names a child of it.
 	static GameObject Find(string name)
 	{
+		int slash = name.IndexOf('/');
+		if (slash > 0)
+		{
+			GameObject parent = Find(name.Substring(0, slash));
+			Transform child = parent == null ? null : parent.transform.Find(name.Substring(slash + 1));
+			return child == null ? null : child.gameObject;
+		}
 		GameObject found = null;
 		foreach (GameObject go in Engine.Objects())
 			if (go.name == name) { if (go.activeInHierarchy) return go; if (found == null) found = go; }
@@ -61,7 +72,7 @@ public static class Host
 
 	static GameObject FindTag(string tag)
 	{
-		foreach (GameObject go in Engine.Objects()) if (go.tag == tag) return go;
+		foreach (GameObject go in Engine.Objects()) if (go.tag == tag && go.activeInHierarchy) return go;
 		return null;
 	}
 

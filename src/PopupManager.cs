@@ -126,6 +126,16 @@ public class PopupManager : MonoBehaviour
 			m_notices[ m_notices.Count-1 ].Answer( ret );
 	}
 
+	/// <summary>
+	/// The TrainingMode popup's start button: an AI game of the given layout against the CSV's AI level.
+	/// </summary>
+	public void StartTraining( GameSlotType.SlotType slotType )
+	{
+		ClosePopup( PopupType.TrainingMode );
+		GameStage.Inst.isPVPAI = true;
+		PagePVP.Inst.StartGame( slotType );
+	}
+
 	public void CloseNotice( Notice notice )
 	{
 		m_notices.Remove( notice );

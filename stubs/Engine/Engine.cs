@@ -111,7 +111,9 @@ namespace UnityEngine
 				if (required) Debug.LogError("Coroutine '" + name + "' couldn't be started!");
 				return null;
 			}
-			try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : new object[] { arg }); }
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length == 1 && ps[0].ParameterType.IsEnum && arg is int) arg = Enum.ToObject(ps[0].ParameterType, arg);
+			try { return m.Invoke(b, ps.Length == 0 ? null : new object[] { arg }); }
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }
 		}
 
