@@ -42,20 +42,25 @@ public static class Host
 		{
 			GameObject other = Find(w[2]) ?? FindTag(w[2]);
 			if (other == null) { other = new GameObject(w[2]); other.tag = w[2]; other.AddComponent<BoxCollider2D>(); }
-			// Both sides hear of it, as from the physics engine; an object without scripts has nothing to hear it.
-			if (w[0] == "collide") target.SendMessage("OnCollisionEnter2D", new Collision2D(other));
-			else target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
-			if (other.GetComponent<MonoBehaviour>() == null) return;
-			if (w[0] == "collide") other.SendMessage("OnCollisionEnter2D", new Collision2D(target));
-			else other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());
+			Touch(w[0] == "collide", target, other);
 			return;
 		}
 		else if (w[0] == "print" && w.Length == 2) { StringBuilder sb = new StringBuilder(); Print(target, 0, sb); Console.Write(sb); return; }
 		Console.WriteLine("error: unknown command " + w[0]);
 	}
 
+	// Both sides hear of a collision or trigger, as from the physics engine; an object without scripts has nothing to hear it.
+	public static void Touch(bool collide, GameObject target, GameObject other)
+	{
+		if (collide) target.SendMessage("OnCollisionEnter2D", new Collision2D(other));
+		else target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+		if (other.GetComponent<MonoBehaviour>() == null) return;
+		if (collide) other.SendMessage("OnCollisionEnter2D", new Collision2D(target));
+		else other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());
+	}
+
 	// An active object of that name first, else an inactive one; "Parent/Child" names a child of it.
-	static GameObject Find(string name)
+	public static GameObject Find(string name)
 	{
 		int slash = name.IndexOf('/');
 		if (slash > 0)

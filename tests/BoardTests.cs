@@ -12,8 +12,7 @@ public class BoardTests
 		TestGame.Find("PagePVP").SendMessage("OnClickedSlotCountFFA_2");
 		TestGame.Find("PagePVP").SendMessage("OnClickedTrainingMode");
 		TestGame.Find("PopupManager").SendMessage("StartTraining", 1);
-		for (int i = 0; i < 300 && !TestGame.Find("Game").activeSelf; i++) Engine.RunFrames(1);
-		Assert.True(TestGame.Find("Game").activeSelf, "the board did not come up");
+		TestGame.Until(() => TestGame.Find("Game").activeSelf, 300);
 		GameSlot slot = GameStage.Inst.m_gameSlot;
 		if (skills.Length > 0) slot.InitSkillData(skills.Select(id => { SkillData d = new SkillData(); d.Init(id, 1, 1); return d; }).ToArray());
 		return slot;
@@ -34,19 +33,10 @@ public class BoardTests
 	static GameObject Block(GameSlot slot, int x, int y) { return Col(slot.m_blockList.GetBlock(x, y)); }
 	static int Count(GameSlot slot, int x, int y) { return slot.m_blockList.GetBlock(x, y).duration; }
 
-	// As the host's collide / trigger: both sides hear of it.
-	static void Collide(GameObject a, GameObject b)
-	{
-		a.SendMessage("OnCollisionEnter2D", new Collision2D(b));
-		if (b.GetComponent<MonoBehaviour>() != null) b.SendMessage("OnCollisionEnter2D", new Collision2D(a));
-	}
+	// As the host's collide / trigger.
+	static void Collide(GameObject a, GameObject b) { Host.Touch(true, a, b); }
 	static void Collide(GameObject a, string name) { Collide(a, TestGame.Find(name)); }
-
-	static void Trigger(GameObject a, GameObject b)
-	{
-		a.SendMessage("OnTriggerEnter2D", b.GetComponent<Collider2D>());
-		if (b.GetComponent<MonoBehaviour>() != null) b.SendMessage("OnTriggerEnter2D", a.GetComponent<Collider2D>());
-	}
+	static void Trigger(GameObject a, GameObject b) { Host.Touch(false, a, b); }
 
 	[Fact]
 	public void ShotFiresVolleysEveryWaitTickAndEndsOnce()
@@ -296,7 +286,7 @@ public class BoardTests
 		Engine.RunFrames(10);
 		int[] hit = Enumerable.Range(0, 7).Where(x => Count(slot, x, 8) == 5).ToArray();
 		Assert.Equal(2, hit.Length);
-		Assert.Equal(12, Enumerable.Range(0, 7).Sum(x => Count(slot, x, 7) == Count(slot, x, 8) ? 1 : 0) + 5);
+		Assert.All(Enumerable.Range(0, 7), x => Assert.Equal(Count(slot, x, 8), Count(slot, x, 7)));
 		Transform beams = slot.m_ufo.m_grid.transform;
 		for (int x = 0; x < 7; x++) Assert.Equal(hit.Contains(x), beams.GetChild(x).gameObject.activeSelf);
 		Engine.RunFrames(195);

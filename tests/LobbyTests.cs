@@ -11,7 +11,6 @@ public class LobbyTests
 	static string Text(string name) { return TestGame.Get<UILabel>(name).text; }
 	static void Click(string method) { TestGame.Find("PagePVP").SendMessage(method); }
 	static bool Popup(PopupManager.PopupType type) { return PopupManager.Inst.popups.Exists(p => p.popupType == type); }
-	static void Until(Func<bool> done) { for (int i = 0; i < 1000 && !done(); i++) Engine.RunFrames(1); Assert.True(done()); }
 	// The intro animation after login: one second, then the (empty) tween.
 	static void AfterIntro() { Engine.RunFrames(60); Assert.False(PagePVP.Inst.isPlayingLobbyFromLogin); }
 
@@ -130,7 +129,7 @@ public class LobbyTests
 		Click("OnClickedSlotCountFFA_4");
 		Engine.Reset();
 		Scene.Build();
-		Until(() => TestGame.Find("Lobby").activeSelf);
+		TestGame.Until(() => TestGame.Find("Lobby").activeSelf);
 		Assert.True(On("FFA4On") && !On("FFA2On"));
 		Assert.Equal(GameSlotType.SlotType.FFA4, PagePVP.Inst.matchingSlotType);
 	}
@@ -143,7 +142,7 @@ public class LobbyTests
 		Click("OnClickedStartFFA");
 		Assert.True(Popup(PopupManager.PopupType.PvpMatching) && PopupManager.Inst.isLoading);
 		Assert.True(UserData.Inst.userStuff.showFFAStartGuide);
-		Until(() => !PopupManager.Inst.isLoading);
+		TestGame.Until(() => !PopupManager.Inst.isLoading);
 		// No other player joins the stand-in: the matching popup stays.
 		Assert.True(Popup(PopupManager.PopupType.PvpMatching));
 		Assert.Empty(PopupManager.Inst.notices);
@@ -158,7 +157,7 @@ public class LobbyTests
 		TestGame.Start();
 		AfterIntro();
 		Click("OnClickedStartFFA");
-		Until(() => !PopupManager.Inst.isLoading);
+		TestGame.Until(() => !PopupManager.Inst.isLoading);
 		GameServerManager.Inst.stopMatching = true;
 		PagePVP.CallbackMatchGame(false);
 		Assert.True(Popup(PopupManager.PopupType.PvpMatching));
@@ -169,14 +168,14 @@ public class LobbyTests
 
 		GameServerManager.Inst.isConnected = false;
 		Click("OnClickedStartFFA");
-		Until(() => !PopupManager.Inst.isLoading);
+		TestGame.Until(() => !PopupManager.Inst.isLoading);
 		GameServerManager.Inst.isConnected = true;
 		Assert.False(Popup(PopupManager.PopupType.PvpMatching));
 		Assert.Single(PopupManager.Inst.notices);
 		PopupManager.Inst.Answer(2);
 		Engine.RunFrames(1);
 		Assert.False(On("Lobby"));
-		Until(() => TestGame.Find("Lobby").activeSelf);
+		TestGame.Until(() => TestGame.Find("Lobby").activeSelf);
 	}
 
 	[Fact]
@@ -232,15 +231,15 @@ public class LobbyTests
 		Assert.Equal(new[] { "PopupQuest", "PopupEloGrade", "PopupAttendPopup" }, Array.ConvertAll(new[] { 0, 1, 2 }, i => TestGame.Find("PopupManager").transform.GetChild(i).name));
 		Click("OnClickedFriend");
 		Assert.False(Popup(PopupManager.PopupType.Friend));
-		Until(() => Popup(PopupManager.PopupType.Friend));
+		TestGame.Until(() => Popup(PopupManager.PopupType.Friend));
 		Click("OnClickedFriendlyMatch");
-		Until(() => Popup(PopupManager.PopupType.FriendFrienlyMatch));
+		TestGame.Until(() => Popup(PopupManager.PopupType.FriendFrienlyMatch));
 		Assert.Equal(GameSlotType.SlotType.FFA2, ((FriendFriendlyMatchParam)PopupManager.Inst.popups[4]).slotType);
 		// A failed friend list opens nothing.
 		int count = PopupManager.Inst.popups.Count;
 		TestGame.server.nextFault = "code:-1";
 		Click("OnClickedFriend");
-		Until(() => !ProtocolManager.Inst.isWaiting);
+		TestGame.Until(() => !ProtocolManager.Inst.isWaiting);
 		Engine.RunFrames(5);
 		Assert.Equal(count, PopupManager.Inst.popups.Count);
 	}
@@ -260,7 +259,7 @@ public class LobbyTests
 		Assert.Equal(coin + 50, UserData.Inst.coin);
 		Assert.Equal(4, UserData.Inst.dynamic.showAdLeftCount);
 		Assert.Single(PopupManager.Inst.notices);
-		Until(() => !ProtocolManager.Inst.isWaiting);
+		TestGame.Until(() => !ProtocolManager.Inst.isWaiting);
 		Assert.Equal("" + (coin + 50), TestGame.server.GetUser(NetworkManager.Inst.userKey)["coin"]);
 		Engine.RunFrames(1);
 		Assert.True(On("QuestEnable") && !On("Quest"));

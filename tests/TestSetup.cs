@@ -26,18 +26,18 @@ public static class TestGame
 		GameServerManager.Inst.isConnected = true;
 		Engine.Reset();
 		Scene.Build();
-		for (int i = 0; i < 1000 && !Find("Lobby").activeSelf; i++) Engine.RunFrames(1);
-		Assert.True(Find("Lobby").activeSelf, "the lobby did not come up");
+		Until(() => Find("Lobby").activeSelf);
+	}
+
+	// Runs frames until done, for at most that many frames.
+	public static void Until(Func<bool> done, int frames = 1000)
+	{
+		for (int i = 0; i < frames && !done(); i++) Engine.RunFrames(1);
+		Assert.True(done());
 	}
 
 	// An active object of that name first, else an inactive one.
-	public static GameObject Find(string name)
-	{
-		GameObject found = null;
-		foreach (GameObject go in Engine.Objects())
-			if (go.name == name) { if (go.activeInHierarchy) return go; if (found == null) found = go; }
-		return found;
-	}
+	public static GameObject Find(string name) { return Host.Find(name); }
 
 	public static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 }
