@@ -167,6 +167,43 @@ public class BoardTests
 	}
 
 	// CreateRandomCollisionWallCount is 8 and CreateRandomCollisionWallHeight 5 in SystemValue.csv.
+	[Fact]
+	public void LoopCountersRequestARandomBounceItem()
+	{
+		GameSlot slot = Board();
+		Ball ball = Shoot(slot);
+		ball.trans.localPosition = new Vector3(300, 400);
+		// The first side-wall hit only marks the height; the next 8 within 5 of it count, once.
+		for (int i = 0; i < 8; i++) Collide(Col(ball), i % 2 == 0 ? "WallLeft" : "WallRight");
+		Assert.Equal(0, Items());
+		Collide(Col(ball), "WallLeft");
+		Assert.Equal(1, Items());
+		Collide(Col(ball), "WallRight");
+		Assert.Equal(1, Items());
+		// A block ends the run; a hit more than 5 higher neither counts nor ends it.
+		Collide(Col(ball), Block(slot, 3, 8));
+		for (int i = 0; i < 8; i++) { ball.trans.localPosition = new Vector3(300, 400 + 6 * (i % 2)); Collide(Col(ball), "WallLeft"); }
+		Assert.Equal(1, Items());
+		// Portal and ignore-block hits ask again on each hit from the 8th on.
+		for (int i = 0; i < 8; i++) ball.CollideBlackhole();
+		Assert.Equal(2, Items());
+		ball.CollideBlackhole();
+		Assert.Equal(3, Items());
+		Collide(Col(ball), Block(slot, 3, 8));
+		ball.CollideBlackhole();
+		Assert.Equal(3, Items());
+		for (int i = 0; i < 7; i++) ball.CollideIgnoreBlock();
+		ball.ResetCollideIgnoreBlock();
+		ball.CollideIgnoreBlock();
+		Assert.Equal(3, Items());
+		for (int i = 0; i < 7; i++) ball.CollideIgnoreBlock();
+		Assert.Equal(4, Items());
+		// A ball shot without counting never asks.
+		ball.Shot(Vector2.up, 0, false);
+		for (int i = 0; i < 9; i++) ball.CollideBlackhole();
+		Assert.Equal(4, Items());
+	}
+
 	[Theory]
 	[InlineData(60, "WallLeft", "WallRight")]
 	[InlineData(120, "WallRight", "WallLeft")]
@@ -261,6 +298,21 @@ public class BoardTests
 	{
 		for (int x = 0; x < 7; x++) for (int y = 0; y < 9; y++)
 			Assert.True(Count(slot, x, y) == (y - x >= lo && y - x <= hi ? 5 : 10), "block " + x + "," + y);
+	}
+
+	[Fact]
+	public void BladeSkillCutsThreeDiagonalsAndLeaves()
+	{
+		GameSlot slot = Board(9);
+		FillBoard(slot);
+		slot.UseSkill(0);	// 3 lines, 50%
+		Engine.RunFrames(25);
+		Assert.Equal(10, Count(slot, 0, 0));
+		Engine.RunFrames(15);
+		AssertDiagonals(slot, 0, 2);
+		Assert.True(slot.m_blade.isPlaying);
+		Engine.RunFrames(55);
+		Assert.False(slot.m_blade.isPlaying || slot.m_blade.gameObject.activeSelf);
 	}
 
 	[Theory]
