@@ -60,6 +60,7 @@ public class StageManager : MonoBehaviour
 		}
 
 		Debug.Log( "[StageManager] Login ok, user " + UserData.Inst.m_uniqueID );
+		UserData.Inst.CheckTodayDate();
 		ShowLobby();
 	}
 

@@ -87,12 +87,13 @@ public class LobbyTests
 		Assert.Equal("0", Text("EloNum"));
 		Assert.True(On("AttendEnable") && !On("Attend") && On("FFA2On") && !On("FFA4On"));
 		Assert.True(On("FFAText2") && !On("FFATextChina2"));
-		Assert.True(On("ShowAdDisable") && !On("ShowAdEnable"));
+		Assert.True(On("ShowAdEnable") && !On("ShowAdDisable"));	// the day's ads
+		Assert.Equal("5/5", Text("ShowAdLeftCount"));
 		Assert.Equal("+50", Text("ShowAdCoin"));
 		// Back from another page it shows the new values.
 		UserData.Inst.eloNum = 1234;
 		UserData.Inst.nickName = "Tester";
-		UserData.Inst.dynamic.showAdLeftCount = 3;
+		UserData.Inst.dynamic.showAdLeftCount = 0;
 		TestGame.Find("MenuButton1").SendMessage("OnClicked");
 		Engine.RunFrames(10);
 		TestGame.Find("MenuButton2").SendMessage("OnClicked");
@@ -100,8 +101,7 @@ public class LobbyTests
 		Assert.True(On("PagePVP"));
 		Assert.Equal("1234", Text("EloNum"));
 		Assert.Equal("Tester", Text("UserName"));
-		Assert.True(On("ShowAdEnable") && !On("ShowAdDisable"));
-		Assert.Equal("3/5", Text("ShowAdLeftCount"));
+		Assert.True(On("ShowAdDisable") && !On("ShowAdEnable"));
 	}
 
 	[Fact]
