@@ -323,7 +323,9 @@ public class UserDataTests
 		user.ShowRatingPopup();
 		Assert.Equal(PopupManager.PopupType.Rating, PopupManager.Inst.popups.Last().popupType);
 		Assert.False(user.IsEnableRatingPopup());
-		user.userStuff.showRatingTime -= 24 * 60 * 60;
+		user.userStuff.showRatingTime -= 24 * 60 * 60 - 60;
+		Assert.False(user.IsEnableRatingPopup());
+		user.userStuff.showRatingTime -= 60;
 		Assert.True(user.IsEnableRatingPopup());
 		user.userStuff.showRatingIgnore = true;
 		Assert.False(user.IsEnableRatingPopup());
