@@ -116,6 +116,15 @@ public class UserDataTests
 		Assert.EndsWith(",90,7,0,0", LastLog());
 		user.TrackPurchase("gem_1", "USD", 4.99, -1, 10, 0);
 		Assert.EndsWith(",199,-1,10,400", LastLog());
+		// A game result: one action log, then one game log per filled seat.
+		GameUserInfo[] seats = { new GameUserInfo(0, 0, 0, true, "Me", "KR", 1650, new[] { 1, 4, 7 }, new[] { 1, 2, 3 }),
+			new GameUserInfo(1), new GameUserInfo(2, 1, 1, false, "AI", "KR", 900, new[] { 2, 3, 4 }, new[] { 1, 1, 1 }), new GameUserInfo(3) };
+		logs = user.userLog.logs.Count;
+		user.GameResult(GameSlotType.SlotType.FFA2, 12, "Lose", seats);
+		Assert.Equal(logs + 3, user.userLog.logs.Count);
+		Assert.EndsWith(",30,1,1,12", user.userLog.logs[logs]);
+		Assert.EndsWith(",0,1,1,12,1650,1,1,4,2,7,3", user.userLog.logs[logs + 1]);
+		Assert.EndsWith(",0,1,1,12,900,2,1,3,1,4,1", user.userLog.logs[logs + 2]);
 	}
 
 	[Fact]
