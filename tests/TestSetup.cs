@@ -24,6 +24,12 @@ public static class TestGame
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
 		Environment.SetEnvironmentVariable("GAME_TUTORIAL_STEP", tutorialStep);
 		GameServerManager.Inst.isConnected = true;
+		Restart();
+	}
+
+	// The program started again on the same device.
+	public static void Restart()
+	{
 		Engine.Reset();
 		Scene.Build();
 		Until(() => Find("Lobby").activeSelf);

@@ -7,14 +7,6 @@ using Xunit;
 // Issue 6: the saved user data and its sync with the web API stand-in, from the program's start.
 public class UserDataTests
 {
-	// The program started again on the same device.
-	static void Restart()
-	{
-		Engine.Reset();
-		Scene.Build();
-		TestGame.Until(() => TestGame.Find("Lobby").activeSelf);
-	}
-
 	static Dictionary<string, string> Server() { return TestGame.server.GetUser(NetworkManager.Inst.userKey); }
 	static void Synced() { TestGame.Until(() => !ProtocolManager.Inst.isWaiting && !UserData.Inst.stage.isModified, 600); }
 	static string LastLog() { return UserData.Inst.userLog.logs.Last(); }
@@ -40,7 +32,7 @@ public class UserDataTests
 		user.nickName = "Kim";
 		user.Save();
 		user.UpdateCoin(5, Const.LogCoin.GetReward);
-		Restart();
+		TestGame.Restart();
 		user = UserData.Inst;
 		Assert.Equal(40, user.coin);
 		Assert.Equal(4, user.GetSkillSlot(0));
@@ -61,7 +53,7 @@ public class UserDataTests
 		user.UpdateCoin(1, Const.LogCoin.GetReward);
 		Engine.RunFrames(1);
 		Assert.Equal(0, user.timestamp);	// a first change leaves the reset state
-		Restart();
+		TestGame.Restart();
 		Assert.Equal(0, UserData.Inst.coin);
 	}
 
@@ -223,7 +215,8 @@ public class UserDataTests
 		TestGame.Start();
 		UserData user = UserData.Inst;
 		int ts = user.timestamp;
-		user.UpdateItemByServer(Xml(""), Xml("").SelectNodes("response/item"), Const.LogCash.GetReward, Const.LogCoin.GetReward);
+		XmlDocument none = Xml("");
+		user.UpdateItemByServer(none, none.SelectNodes("response/item"), Const.LogCash.GetReward, Const.LogCoin.GetReward);
 		Assert.Equal(ts, user.timestamp);	// nothing came back
 		XmlDocument xml = Xml("<item category='0' id='0' count='7'/><item category='1' id='0' count='20'/><item category='2' id='16' count='1'/><item category='4' id='1' count='1'/>");
 		user.UpdateItemByServer(xml, xml.SelectNodes("response/item"), Const.LogCash.GetReward, Const.LogCoin.GetReward);
@@ -239,7 +232,7 @@ public class UserDataTests
 		user.UpdateNickNameByServer(Xml(""), "Park", true);
 		Assert.Equal(free - 1, user.dynamic.nickNameFreeChangeCount);
 		Assert.Equal("Park", user.nickName);
-		Restart();
+		TestGame.Restart();
 		Assert.Equal("Park", UserData.Inst.nickName);
 	}
 
