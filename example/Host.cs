@@ -25,7 +25,7 @@ public static class Host
 		}
 	}
 
-	static void Run(string[] w)
+	public static void Run(string[] w)
 	{
 		Console.WriteLine("> " + string.Join(" ", w));
 		GameObject target = w.Length > 1 ? Find(w[1]) : null;
@@ -33,6 +33,9 @@ public static class Host
 		else if (w.Length > 1 && target == null) { Console.WriteLine("error: no object named " + w[1]); return; }
 		else if (w[0] == "send" && w.Length >= 3)
 		{
+			// NGUI delivers no click to a disabled button, and no message reaches an inactive object.
+			UIButton button = target.GetComponent<UIButton>();
+			if (!target.activeInHierarchy || (button != null && !button.isEnabled)) { Console.WriteLine("error: " + w[1] + " is hidden or disabled"); return; }
 			int n;
 			object arg = w.Length < 4 ? null : int.TryParse(w[3], out n) ? (object)n : w[3];
 			target.SendMessage(w[2], arg);
@@ -41,6 +44,7 @@ public static class Host
 		else if ((w[0] == "collide" || w[0] == "trigger") && w.Length == 3)
 		{
 			GameObject other = Find(w[2]) ?? FindTag(w[2]);
+			if (other == null && w[2].Contains("/")) { Console.WriteLine("error: no object named " + w[2]); return; }
 			if (other == null) { other = new GameObject(w[2]); other.tag = w[2]; other.AddComponent<BoxCollider2D>(); }
 			Touch(w[0] == "collide", target, other);
 			return;
@@ -49,17 +53,17 @@ public static class Host
 		Console.WriteLine("error: unknown command " + w[0]);
 	}
 
-	// Both sides hear of a collision or trigger, as from the physics engine; an object without scripts has nothing to hear it.
+	// Both sides hear of a collision or trigger, as from the physics engine, which needs no receiver.
 	public static void Touch(bool collide, GameObject target, GameObject other)
 	{
-		if (collide) target.SendMessage("OnCollisionEnter2D", new Collision2D(other));
-		else target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
-		if (other.GetComponent<MonoBehaviour>() == null) return;
-		if (collide) other.SendMessage("OnCollisionEnter2D", new Collision2D(target));
-		else other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());
+		SendMessageOptions options = SendMessageOptions.DontRequireReceiver;
+		if (collide) target.SendMessage("OnCollisionEnter2D", new Collision2D(other), options);
+		else target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>(), options);
+		if (collide) other.SendMessage("OnCollisionEnter2D", new Collision2D(target), options);
+		else other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>(), options);
 	}
 
-	// An active object of that name first, else an inactive one; "Parent/Child" names a child of it.
+	// An active object of that name first, else an inactive one; "Parent/Child/..." names a child of it at any depth.
 	public static GameObject Find(string name)
 	{
 		int slash = name.IndexOf('/');

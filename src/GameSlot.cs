@@ -1,7 +1,8 @@
 /*
  * One player's place on the game board: its UserBall, its block board, the parents for skill
  * effects and its three skills. UseSkill makes a skill the last used one, which the next shot
- * reads, and starts the board skills (Blade, UFO, Beyond); Shot fires the slot's balls.
+ * reads, and starts the board skills (Blade, UFO, Beyond); Aim launches the preview ball and
+ * Shot fires the slot's balls.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -20,6 +21,9 @@ public class GameSlot : MonoBehaviour {
 	public Blade m_blade;
 	public UFO m_ufo;
 	public Beyond m_beyond;
+	// The aiming preview ball and how many distinct blocks it may pass before it stops.
+	public BallShowPreBall m_preBall;
+	public int m_preBallCollisionBoxMax;
 
 	private SkillData[] m_skillDatas = new SkillData[3];
 	private SkillData m_lastUseSkillData;
@@ -121,5 +125,17 @@ public class GameSlot : MonoBehaviour {
 
 		m_userBall.SetForce(force, 1f);
 		m_userBall.ShotBall(m_charId, m_ballCount);
+	}
+
+	/// <summary>
+	/// Aims at angle degrees, as the drag before a shot does: the preview ball flies from the shot
+	/// position in that direction, and UserBall does not move.
+	/// </summary>
+	public void Aim(int angle) {
+		m_preBall.gameObject.SetActive(true);
+		m_preBall.Init(CSVManager.Inst.ballInfo[m_charId], 1, null);
+		m_preBall.SetCollisionBoxMax(m_preBallCollisionBoxMax);
+		m_preBall.trans.position = m_userBall.parentBall.transform.position;
+		m_preBall.Shot(new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)), 0, false);
 	}
 }

@@ -10,7 +10,7 @@ public class UserStuff
 	public void Load()
 	{
 		isNewSkill = SecurityPlayerPrefs.GetBool( "Stuff_NewSkill", false );
-		lastPVPMode = SecurityPlayerPrefs.GetInt( "Stuff_LastPVPMode", 0 );
+		lastPVPMode = SecurityPlayerPrefs.GetInt( "Stuff_LastPVPMode", (int)GameSlotType.SlotType.FFA2 );
 		showFFAStartGuide = SecurityPlayerPrefs.GetBool( "Stuff_FFAStartGuide", false );
 		showRatingIgnore = SecurityPlayerPrefs.GetBool( "Stuff_RatingIgnore", false );
 		showRatingTime = SecurityPlayerPrefs.GetInt( "Stuff_RatingTime", 0 );
@@ -29,7 +29,7 @@ public class UserStuff
 	public void Reset()
 	{
 		isNewSkill = false;
-		lastPVPMode = 0;
+		lastPVPMode = (int)GameSlotType.SlotType.FFA2;
 		showFFAStartGuide = false;
 		showRatingIgnore = false;
 		showRatingTime = 0;

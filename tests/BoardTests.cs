@@ -231,9 +231,9 @@ public class BoardTests
 	{
 		GameSlot slot = Board();
 		BallShowPreBall pre = TestGame.Get<BallShowPreBall>("PreBall");
-		pre.SetCollisionBoxMax(1);
-		pre.rigid.velocity = new Vector2(3, 4);
-		pre.trans.localPosition = new Vector3(300, 0);
+		slot.gameObject.SendMessage("Aim", 90);	// the scene allows two blocks
+		Assert.True(pre.rigid.velocity.y > 0 && Mathf.Abs(pre.rigid.velocity.x) < 0.001f);
+		Assert.Equal(slot.m_userBall.parentBall.transform.position, pre.trans.position);
 		Collide(Col(pre), "WallBottom");
 		Collide(Col(pre), Block(slot, 0, 8));
 		Collide(Col(pre), Block(slot, 0, 8));
@@ -242,12 +242,12 @@ public class BoardTests
 		Assert.False(pre.gameObject.activeSelf);
 		Assert.Equal(Vector2.zero, pre.rigid.velocity);
 		Assert.Equal(0, slot.m_userBall.transform.position.x);	// UserBall is not told
-		// Past the max: block 0 counts again after SetCollisionBoxMax, and block 1 is one too many.
-		pre.gameObject.SetActive(true);
-		pre.SetCollisionBoxMax(1);
+		// Past the max: block 0 counts again on the next aim, and a third block is one too many.
+		slot.gameObject.SendMessage("Aim", 60);
 		Collide(Col(pre), Block(slot, 0, 8));
-		Assert.True(pre.gameObject.activeSelf);
 		Collide(Col(pre), Block(slot, 1, 8));
+		Assert.True(pre.gameObject.activeSelf);
+		Collide(Col(pre), Block(slot, 2, 8));
 		Assert.False(pre.gameObject.activeSelf);
 	}
 

@@ -37,7 +37,13 @@ public class LobbyTests
 		Assert.Equal(LobbyStage.Page.Tutorial, LobbyStage.Inst.page);
 		Assert.True(!On("MenuButton2") && On("MenuButton5"));
 		for (int i = 0; i < 6; i++) Assert.Equal(i == 1, Enabled(i) && Icon(i, "Effect"));
-		TestGame.Find("MenuButton1").SendMessage("OnClicked");
+		// A typed click on a disabled button or a hidden page is refused.
+		Host.Run(new[] { "send", "MenuButton3", "OnClicked" });
+		Host.Run(new[] { "send", "PagePVP", "OnClickedTrainingMode" });
+		Engine.RunFrames(10);
+		Assert.Equal(LobbyStage.Page.Tutorial, LobbyStage.Inst.page);
+		Assert.False(Popup(PopupManager.PopupType.TrainingMode));
+		Host.Run(new[] { "send", "MenuButton1", "OnClicked" });
 		Engine.RunFrames(10);
 		Assert.Equal(Const.TutorialStep.LobbySkillLevelUp, UserData.Inst.dynamic.tutorialStep);
 		for (int i = 0; i < 6; i++) Assert.False(Enabled(i) || Icon(i, "Effect"));
@@ -85,6 +91,7 @@ public class LobbyTests
 	{
 		TestGame.Start();
 		Assert.Equal("0", Text("EloNum"));
+		Assert.Equal("icon_elo_round_bronze", TestGame.Get<UISprite>("IconEloGrade").spriteName);
 		Assert.True(On("AttendEnable") && !On("Attend") && On("FFA2On") && !On("FFA4On"));
 		Assert.True(On("FFAText2") && !On("FFATextChina2"));
 		Assert.True(On("ShowAdEnable") && !On("ShowAdDisable"));	// the day's ads
@@ -111,8 +118,10 @@ public class LobbyTests
 		// Ignored while the intro after login plays.
 		Click("OnClickedSlotCountFFA_4");
 		Assert.True(On("FFA2On") && !On("FFA4On"));
-		Assert.Equal(0, UserData.Inst.userStuff.lastPVPMode);
+		// A new player starts on FFA2, with its highlight and the start guide.
+		Assert.Equal(1, UserData.Inst.userStuff.lastPVPMode);
 		AfterIntro();
+		Assert.True(On("BtEffectFFA2") && On("BtEffectFFAGuide"));
 		Click("OnClickedSlotCountFFA_4");
 		Assert.True(On("FFA4On") && !On("FFA2On") && On("BtEffectFFA4") && On("BtEffectFFAGuide") && !On("BtEffectFFAStart"));
 		Assert.Equal(3, UserData.Inst.userStuff.lastPVPMode);

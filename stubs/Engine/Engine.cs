@@ -113,8 +113,13 @@ namespace UnityEngine
 			}
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1 && ps[0].ParameterType.IsEnum && arg is int) arg = Enum.ToObject(ps[0].ParameterType, arg);
-			try { return m.Invoke(b, ps.Length == 0 ? null : new object[] { arg }); }
+			try
+			{
+				if (ps.Length == 1 && ps[0].ParameterType.IsEnum && arg is string) arg = Enum.Parse(ps[0].ParameterType, (string)arg);
+				return m.Invoke(b, ps.Length == 0 ? null : new object[] { arg });
+			}
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }
+			catch (ArgumentException) { Debug.LogError("Failed to call function " + name + " of class " + b.GetType().Name + " with argument " + arg); return null; }
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)

@@ -229,14 +229,16 @@ namespace UnityEngine
 		}
 
 		// Calls the named method, public or private, on every MonoBehaviour of this object, as Unity's SendMessage does.
-		public void SendMessage(string method, object arg = null)
+		public void SendMessage(string method, object arg = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
 			foreach (Component c in m_components.ToArray())
 				if (c is MonoBehaviour && Engine.Find(c.GetType(), method) != null) { received = true; Engine.Invoke((MonoBehaviour)c, method, arg, false); }
-			if (!received) Debug.LogError("SendMessage " + method + " has no receiver!");
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
 	}
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute

@@ -14,9 +14,12 @@ namespace UnityEngine
 		public Transform parent { get { return m_parent; } set { SetParent(value); } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
+		// A name, or a path "Child/Grandchild/..." down the hierarchy.
 		public Transform Find(string name)
 		{
-			foreach (Transform t in m_children) if (t.name == name) return t;
+			int slash = name.IndexOf('/');
+			foreach (Transform t in m_children)
+				if (t.name == (slash < 0 ? name : name.Substring(0, slash))) return slash < 0 ? t : t.Find(name.Substring(slash + 1));
 			return null;
 		}
 
