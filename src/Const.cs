@@ -42,14 +42,14 @@ public class Const {
 	public static string[] LogCashTag = { "cash_purchase", "cash_reward", "cash_attend", "cash_quest", "cash_skillpack", "cash_skilllevelup", "cash_nickname" };
 
 	public enum AchievementType { Coin }
-	public enum EloGrade { Bronze, Silver, Gold, Platinum, Diamond, Master }
+	public enum EloGrade { Bronze, Silver, Gold, Diamond, Platinum, Master }
 	public enum QuestType { ShowAd, SkillCardGet }
 	// Item categories as the server sends them in the item's "category" attribute.
 	public enum ItemCategory { Cash = 0, Coin = 1, Skill = 2, PremiumPack = 3, Package = 4, CardPack = 5 }
 	public enum SkillPackType { Normal, Premium }
 
 	// Highest Elo number of each grade, by EloGrade value.
-	private static int[] EloGradeMax = { 999, 1199, 1399, 1599, 1799, 3000 };
+	private static int[] EloGradeMax = { 1300, 1500, 1700, 1900, 2100, 3000 };
 
 	// Debug start of the tutorial at a given step (UserData.Load).
 	public bool testTutorial = false;

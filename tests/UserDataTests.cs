@@ -99,6 +99,8 @@ public class UserDataTests
 		Assert.Equal(0, user.eloNum);
 		user.AddEloNum(5000);
 		Assert.Equal(Const.Inst.GetEloGradeMax(Const.EloGrade.Master), user.eloNum);
+		user.AddEloNum(1650 - user.eloNum);
+		Assert.Equal(Const.EloGrade.Gold, user.pvp.eloGrade);	// the band GameResult logs for 1650
 		user.AddProgressLog(3);
 		Assert.EndsWith(",23,0,0,0", LastLog());
 		int logs = user.userLog.logs.Count;
