@@ -14,16 +14,15 @@ public class PageSkill : MonoBehaviour
 		get
 		{
 			if( m_inst == null )
-			{
 				m_inst = FindObjectOfType( typeof( PageSkill ) ) as PageSkill;
-				if( m_inst == null )
-				{
-					GameObject go = new GameObject( "PageSkill" );
-					m_inst = go.AddComponent<PageSkill>();
-				}
-			}
 			return m_inst;
 		}
+	}
+
+	// The lobby's page, found while it is hidden too.
+	private void Awake()
+	{
+		m_inst = this;
 	}
 
 	void OnDestroy()

@@ -130,9 +130,11 @@ public class UserDataTests
 		Assert.Equal(Const.InvenSkillStatus.NoPurchased, user.GetInvenSkillStatus(9, out data));
 		Assert.Equal(0, data.count);
 		int owned = user.GetSkillCount();
-		user.PurchaseSkillByServer(CSVManager.Inst.skillInfo[9], 2);
+		user.PurchaseSkillByServer(CSVManager.Inst.skillInfo[9], 2);	// while the skill page is hidden
 		Assert.EndsWith(",9,2", LastLog());
-		Assert.Equal(1, PageSkill.Inst.shownSkill[9]);
+		TestGame.Find("MenuButton1").SendMessage("OnClicked");
+		Engine.RunFrames(10);
+		Assert.Equal(1, TestGame.Get<PageSkill>("Lobby/PageSkill").shownSkill[9]);
 		Assert.Equal(owned + 1, user.GetSkillCount());
 		Assert.Equal(Const.InvenSkillStatus.LevelUpAndUnequip, user.GetInvenSkillStatus(9, out data));
 		user.SetSkillSlot(1, 9);
