@@ -152,10 +152,31 @@ public class ProtocolManager : MonoBehaviour
 		int coinDiff = dynamic.coinDiff;
 		int cashDiff = dynamic.cashDiff;
 		Post post = new Post( "saveuserdata.php" );
+		AddUserData( post, user );
+		string sent = post.GetAllParams();
+		yield return Request( post, SendType.Normal, callback, delegate( XmlDocument xml ) {
+			user.timestamp = xml.GetInnerValue( "response/ts" ).ToInt();
+			// Values changed while the post was pending stay marked for the next save.
+			Post now = new Post( "saveuserdata.php" );
+			AddUserData( now, user );
+			bool changed = ( now.GetAllParams() != sent );
+			dynamic.ApplyServerSave( coinDiff, cashDiff, changed );
+			if( changed == false )
+			{
+				user.pvp.ClearModified();
+				user.userEvent.ClearModified();
+			}
+			user.Save();
+		} );
+	}
+
+	private static void AddUserData( Post post, UserData user )
+	{
+		UserDynamic dynamic = user.dynamic;
 		post.AddField( "coin", dynamic.coin );
-		post.AddField( "coindiff", coinDiff );
+		post.AddField( "coindiff", dynamic.coinDiff );
 		post.AddField( "cash", dynamic.cash );
-		post.AddField( "cashdiff", cashDiff );
+		post.AddField( "cashdiff", dynamic.cashDiff );
 		post.AddField( "freepremiumpack", dynamic.freePremiumPack );
 		post.AddField( "tutorial", (int)dynamic.tutorialStep );
 		post.AddField( "clearstage", dynamic.clearStageNum );
@@ -164,13 +185,6 @@ public class ProtocolManager : MonoBehaviour
 		post.AddField( "nickname", user.nickName );
 		post.AddField( "elo", user.eloNum );
 		post.AddField( "playcount", user.pvp.playCount );
-		yield return Request( post, SendType.Normal, callback, delegate( XmlDocument xml ) {
-			user.timestamp = xml.GetInnerValue( "response/ts" ).ToInt();
-			dynamic.ApplyServerSave( coinDiff, cashDiff, false );
-			user.pvp.ClearModified();
-			user.userEvent.ClearModified();
-			user.Save();
-		} );
 	}
 
 	// Sends each changed stage as field "stage_<num>"; a stage changed again meanwhile stays marked.

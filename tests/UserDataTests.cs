@@ -200,6 +200,23 @@ public class UserDataTests
 	}
 
 	[Fact]
+	public void AChangeDuringTheSaveGoesWithTheNextSave()
+	{
+		TestGame.Start();
+		UserData user = UserData.Inst;
+		user.UpdateCoin(5, Const.LogCoin.GetReward);
+		user.SaveToServer();
+		user.AddEloNum(50);	// saveuserdata.php is pending
+		Synced();
+		Assert.Equal("5", Server()["coin"]);
+		Assert.True(user.isModified);
+		user.SaveToServer();
+		Synced();
+		Assert.Equal("" + user.eloNum, Server()["elo"]);
+		Assert.False(user.isModified);
+	}
+
+	[Fact]
 	public void RequestsToTheGameServerWaitForTheSave()
 	{
 		TestGame.Start();
