@@ -185,6 +185,7 @@ public class ProtocolManager : MonoBehaviour
 		post.AddField( "nickname", user.nickName );
 		post.AddField( "elo", user.eloNum );
 		post.AddField( "playcount", user.pvp.playCount );
+		user.userEvent.AddFields( post );
 	}
 
 	// Sends each changed stage as field "stage_<num>"; a stage changed again meanwhile stays marked.

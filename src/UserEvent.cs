@@ -65,6 +65,26 @@ public class UserEvent
 		SetModified();
 	}
 
+	// The event area as saveuserdata.php carries it.
+	public void AddFields( Post post )
+	{
+		post.AddField( "questdate", m_questDate );
+		post.AddField( "quest", QuestEntries() );
+		post.AddField( "questrewarded", string.Join( ",", m_questRewarded ) );
+		post.AddField( "attenddate", m_attendDate );
+	}
+
+	// "type:count" per quest, comma separated.
+	private string QuestEntries()
+	{
+		List<string> entries = new List<string>();
+		foreach( KeyValuePair<int, int> quest in m_questCount )
+		{
+			entries.Add( quest.Key + ":" + quest.Value );
+		}
+		return string.Join( ",", entries );
+	}
+
 	public void Load()
 	{
 		Reset();
@@ -84,13 +104,8 @@ public class UserEvent
 
 	public void Save()
 	{
-		List<string> entries = new List<string>();
-		foreach( KeyValuePair<int, int> quest in m_questCount )
-		{
-			entries.Add( quest.Key + ":" + quest.Value );
-		}
 		SecurityPlayerPrefs.SetInt( "Event_QuestDate", m_questDate );
-		SecurityPlayerPrefs.SetString( "Event_Quest", string.Join( ",", entries ) );
+		SecurityPlayerPrefs.SetString( "Event_Quest", QuestEntries() );
 		SecurityPlayerPrefs.SetString( "Event_QuestRewarded", string.Join( ",", m_questRewarded ) );
 		SecurityPlayerPrefs.SetInt( "Event_AttendDate", m_attendDate );
 		SecurityPlayerPrefs.SetBool( "Event_Modified", m_isModified );

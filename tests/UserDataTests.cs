@@ -217,6 +217,22 @@ public class UserDataTests
 	}
 
 	[Fact]
+	public void TheEventAreaGoesWithTheUserData()
+	{
+		TestGame.Start();
+		UserData user = UserData.Inst;
+		user.AddQuest(Const.QuestType.SkillCardGet, 1);
+		user.userEvent.SetQuestRewarded(Const.QuestType.SkillCardGet);
+		user.userEvent.SetAttendRewarded();
+		user.SaveToServer();
+		Synced();
+		Assert.Equal("1:1", Server()["quest"]);
+		Assert.Equal("1", Server()["questrewarded"]);
+		Assert.Equal("" + Help.GetTodayDateUtc(), Server()["attenddate"]);
+		Assert.False(user.isModified);
+	}
+
+	[Fact]
 	public void RequestsToTheGameServerWaitForTheSave()
 	{
 		TestGame.Start();
