@@ -120,6 +120,16 @@ public class ProtocolManager : MonoBehaviour
 		post.AddField( "market", NetworkManager.Inst.Market );
 		yield return Request( post, SendType.Login, callback, delegate( XmlDocument xml ) {
 			NetworkManager.Inst.userKey = xml.GetInnerValue( "response/userkey" );
+			// After a reset (ts -1) the account's stored data comes back before anything is saved.
+			UserData user = UserData.Inst;
+			if( user.isResetUserData && xml.SelectSingleNode( "response/userdata" ) != null )
+			{
+				user.dynamic.SetByServer( xml );
+				user.pvp.SetByServer( xml );
+				user.userEvent.SetByServer( xml );
+				user.stage.SetByServer( xml );
+				user.UpdateClearStageNum();
+			}
 			UserData.Inst.timestamp = xml.GetInnerValue( "response/ts" ).ToInt();
 			UserData.Inst.account.memberNo = xml.GetInnerValue( "response/memberno" ).ToInt();
 			UserData.Inst.account.isLogger = ( xml.GetInnerValue( "response/logger" ) != "0" );

@@ -38,7 +38,9 @@ public class StageManager : MonoBehaviour
 		m_goLobby.SetActive( false );
 		m_goGame.SetActive( false );
 
-		UserData.Inst.Load();
+		// Loaded once: after a reset the wiped data stays unsynced (ts -1), so the login brings back the stored data.
+		if( UserData.Inst.m_isLoad == false )
+			UserData.Inst.Load();
 
 		bool signin = false;
 		UserData.Inst.PlatformSignin( delegate( bool ret ) { signin = ret; } );

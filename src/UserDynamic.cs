@@ -1,5 +1,6 @@
 // The often-changed area of the saved user data: coins, cash, tutorial step, stage progress, skill slots, daily counts.
 using System;
+using System.Xml;
 using UnityEngine;
 
 public class UserDynamic
@@ -42,17 +43,37 @@ public class UserDynamic
 		m_coinDiff = SecurityPlayerPrefs.GetInt( "Dynamic_CoinDiff", 0 );
 		m_cashDiff = SecurityPlayerPrefs.GetInt( "Dynamic_CashDiff", 0 );
 		m_clearStageNum = SecurityPlayerPrefs.GetInt( "Dynamic_ClearStage", 0 );
-		string[] slots = SecurityPlayerPrefs.GetString( "Dynamic_SkillSlot", "-1,-1,-1" ).Split( ',' );
-		for( int ii = 0; ii < SkillSlotCount; ii++ )
-		{
-			m_skillSlot[ ii ] = ( ii < slots.Length ) ? slots[ ii ].ToInt() : -1;
-		}
+		SetSkillSlots( SecurityPlayerPrefs.GetString( "Dynamic_SkillSlot", "-1,-1,-1" ) );
 		m_nickNameFreeChangeCount = SecurityPlayerPrefs.GetInt( "Dynamic_NickFree", 1 );
 		m_showAdLeftCount = SecurityPlayerPrefs.GetInt( "Dynamic_ShowAdLeft", 0 );
 		m_cardPackCoinLeftCount = SecurityPlayerPrefs.GetInt( "Dynamic_CardPackCoinLeft", 0 );
 		m_todayDate = SecurityPlayerPrefs.GetInt( "Dynamic_TodayDate", 0 );
 		isGuestID = SecurityPlayerPrefs.GetBool( "Dynamic_Guest", true );
 		m_isModified = SecurityPlayerPrefs.GetBool( "Dynamic_Modified", false );
+	}
+
+	// The values saveuserdata.php stored, as the login after a reset brings them back.
+	public void SetByServer( XmlDocument xml )
+	{
+		m_coin = xml.GetInnerValue( "response/userdata/coin" ).ToInt();
+		m_cash = xml.GetInnerValue( "response/userdata/cash" ).ToInt();
+		m_coinDiff = m_cashDiff = 0;
+		m_freePremiumPack = xml.GetInnerValue( "response/userdata/freepremiumpack" ).ToInt();
+		m_tutorialStep = (Const.TutorialStep)xml.GetInnerValue( "response/userdata/tutorial" ).ToInt();
+		InitTutorialStep();
+		m_clearStageNum = xml.GetInnerValue( "response/userdata/clearstage" ).ToInt();
+		SetSkillSlots( xml.GetInnerValue( "response/userdata/skillslot" ) );
+		m_showAdLeftCount = xml.GetInnerValue( "response/userdata/showadleft" ).ToInt();
+	}
+
+	// "id,id,id"; a missing slot is empty (-1).
+	private void SetSkillSlots( string value )
+	{
+		string[] slots = value.Split( ',' );
+		for( int ii = 0; ii < SkillSlotCount; ii++ )
+		{
+			m_skillSlot[ ii ] = ( ii < slots.Length ) ? slots[ ii ].ToInt() : -1;
+		}
 	}
 
 	public void Save()

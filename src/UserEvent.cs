@@ -1,5 +1,6 @@
 // The event area of the saved user data: today's quest progress and rewards, and the daily attendance reward.
 using System.Collections.Generic;
+using System.Xml;
 
 public class UserEvent
 {
@@ -85,20 +86,33 @@ public class UserEvent
 		return string.Join( ",", entries );
 	}
 
-	public void Load()
+	// The values saveuserdata.php stored, as the login after a reset brings them back.
+	public void SetByServer( XmlDocument xml )
+	{
+		Set( xml.GetInnerValue( "response/userdata/questdate" ).ToInt(), xml.GetInnerValue( "response/userdata/quest" ),
+			xml.GetInnerValue( "response/userdata/questrewarded" ), xml.GetInnerValue( "response/userdata/attenddate" ).ToInt() );
+	}
+
+	private void Set( int questDate, string quest, string questRewarded, int attendDate )
 	{
 		Reset();
-		m_questDate = SecurityPlayerPrefs.GetInt( "Event_QuestDate", 0 );
-		foreach( string entry in SecurityPlayerPrefs.GetString( "Event_Quest", string.Empty ).Split( ',', System.StringSplitOptions.RemoveEmptyEntries ) )
+		m_questDate = questDate;
+		foreach( string entry in quest.Split( ',', System.StringSplitOptions.RemoveEmptyEntries ) )
 		{
 			string[] part = entry.Split( ':' );
 			m_questCount[ part[ 0 ].ToInt() ] = part[ 1 ].ToInt();
 		}
-		foreach( string entry in SecurityPlayerPrefs.GetString( "Event_QuestRewarded", string.Empty ).Split( ',', System.StringSplitOptions.RemoveEmptyEntries ) )
+		foreach( string entry in questRewarded.Split( ',', System.StringSplitOptions.RemoveEmptyEntries ) )
 		{
 			m_questRewarded.Add( entry.ToInt() );
 		}
-		m_attendDate = SecurityPlayerPrefs.GetInt( "Event_AttendDate", 0 );
+		m_attendDate = attendDate;
+	}
+
+	public void Load()
+	{
+		Set( SecurityPlayerPrefs.GetInt( "Event_QuestDate", 0 ), SecurityPlayerPrefs.GetString( "Event_Quest", string.Empty ),
+			SecurityPlayerPrefs.GetString( "Event_QuestRewarded", string.Empty ), SecurityPlayerPrefs.GetInt( "Event_AttendDate", 0 ) );
 		m_isModified = SecurityPlayerPrefs.GetBool( "Event_Modified", false );
 	}
 

@@ -1,5 +1,6 @@
 // The PvP area of the saved user data: nick name, Elo number with its grade, and the number of games played.
 using System;
+using System.Xml;
 
 public class UserPVP
 {
@@ -35,6 +36,14 @@ public class UserPVP
 		m_eloNum = SecurityPlayerPrefs.GetInt( "PVP_EloNum", 0 );
 		m_playCount = SecurityPlayerPrefs.GetInt( "PVP_PlayCount", 0 );
 		m_isModified = SecurityPlayerPrefs.GetBool( "PVP_Modified", false );
+	}
+
+	// The values saveuserdata.php stored, as the login after a reset brings them back.
+	public void SetByServer( XmlDocument xml )
+	{
+		m_nickName = xml.GetInnerValue( "response/userdata/nickname" );
+		m_eloNum = xml.GetInnerValue( "response/userdata/elo" ).ToInt();
+		m_playCount = xml.GetInnerValue( "response/userdata/playcount" ).ToInt();
 	}
 
 	public void Save()

@@ -1,5 +1,6 @@
 // The stage area of the saved user data: the best game point (stars) of each played stage, with pending server saves.
 using System.Collections.Generic;
+using System.Xml;
 
 public class UserStage
 {
@@ -119,6 +120,20 @@ public class UserStage
 			StageData data = new StageData( part[ 0 ].ToInt(), part[ 1 ].ToInt() );
 			data.isModified = ( part[ 2 ] == "1" );
 			m_stage[ data.stageNum ] = data;
+		}
+	}
+
+	// The stages saveuserstage.php stored ("stage_<num>"), as the login after a reset brings them back.
+	public void SetByServer( XmlDocument xml )
+	{
+		m_stage.Clear();
+		foreach( XmlNode node in xml.SelectNodes( "response/userdata/*" ) )
+		{
+			if( node.Name.StartsWith( "stage_" ) )
+			{
+				StageData data = new StageData( node.Name.Substring( 6 ).ToInt(), node.InnerText.ToInt() );
+				m_stage[ data.stageNum ] = data;
+			}
 		}
 	}
 

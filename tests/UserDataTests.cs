@@ -279,6 +279,10 @@ public class UserDataTests
 		TestGame.Start();
 		UserData user = UserData.Inst;
 		user.UpdateCoin(5, Const.LogCoin.GetReward);
+		user.AddEloNum(70);
+		user.TestChangeClearStageNum(9);
+		user.UpdateGamePoint(3, 3);
+		user.userEvent.SetAttendRewarded();
 		user.SaveToServer();
 		Synced();
 		user.UpdateCoin(5, Const.LogCoin.GetReward);
@@ -289,8 +293,17 @@ public class UserDataTests
 		PopupManager.Inst.Answer(2);
 		TestGame.Until(() => !TestGame.Find("Lobby").activeSelf);
 		TestGame.Until(() => TestGame.Find("Lobby").activeSelf);
-		Assert.Equal(0, user.coin);
+		// The login after the reset brings back the server's data, and the next save keeps it.
 		Assert.Equal(Server()["ts"], "" + user.timestamp);
+		user.SaveToServer();
+		Synced();
+		Assert.Equal(5, user.coin);
+		Assert.Equal(70, user.eloNum);
+		Assert.Equal(9, user.clearStageNum);
+		Assert.Equal(3, user.GetStageData(3).gamePoint);
+		Assert.False(user.userEvent.IsEnableAttendReward());
+		Assert.Equal("5", Server()["coin"]);
+		Assert.Equal("9", Server()["clearstage"]);
 	}
 
 	static ProtocolError s_error;

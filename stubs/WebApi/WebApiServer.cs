@@ -129,6 +129,15 @@ public class WebApiServer
 				user = m_users[ userKey ];
 				xml.Append( Element( "userkey", userKey ) ).Append( Element( "memberno", user[ "memberno" ] ) );
 				xml.Append( Element( "logger", "1" ) ).Append( Element( "guest", "1" ) ).Append( Element( "ts", user[ "ts" ] ) );
+				// A device whose data was reset (ts -1) gets the fields its saves stored, if any.
+				StringBuilder data = new StringBuilder();
+				foreach( KeyValuePair<string, string> field in user )
+				{
+					if( field.Key != "ts" && field.Key != "memberno" && field.Key != "logcount" && field.Key != "friends" )
+						data.Append( Element( field.Key, field.Value ) );
+				}
+				if( form.ContainsKey( "ts" ) && form[ "ts" ] == "-1" && data.Length > 0 )
+					xml.Append( "<userdata>" ).Append( data ).Append( "</userdata>" );
 				return 0;
 			}
 
