@@ -112,10 +112,11 @@ namespace UnityEngine
 				return null;
 			}
 			ParameterInfo[] ps = m.GetParameters();
-			if (ps.Length == 1 && ps[0].ParameterType.IsEnum && arg is int) arg = Enum.ToObject(ps[0].ParameterType, arg);
 			try
 			{
-				if (ps.Length == 1 && ps[0].ParameterType.IsEnum && arg is string) arg = Enum.Parse(ps[0].ParameterType, (string)arg);
+				// An enum parameter takes its value or its name.
+				if (ps.Length == 1 && ps[0].ParameterType.IsEnum && (arg is int || arg is string))
+					arg = arg is string ? Enum.Parse(ps[0].ParameterType, (string)arg) : Enum.ToObject(ps[0].ParameterType, arg);
 				return m.Invoke(b, ps.Length == 0 ? null : new object[] { arg });
 			}
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); return null; }

@@ -130,14 +130,17 @@ public class WebApiServer
 				xml.Append( Element( "userkey", userKey ) ).Append( Element( "memberno", user[ "memberno" ] ) );
 				xml.Append( Element( "logger", "1" ) ).Append( Element( "guest", "1" ) ).Append( Element( "ts", user[ "ts" ] ) );
 				// A device whose data was reset (ts -1) gets the fields its saves stored, if any.
-				StringBuilder data = new StringBuilder();
-				foreach( KeyValuePair<string, string> field in user )
+				if( form.ContainsKey( "ts" ) && form[ "ts" ] == "-1" )
 				{
-					if( field.Key != "ts" && field.Key != "memberno" && field.Key != "logcount" && field.Key != "friends" )
-						data.Append( Element( field.Key, field.Value ) );
+					StringBuilder data = new StringBuilder();
+					foreach( KeyValuePair<string, string> field in user )
+					{
+						if( field.Key != "ts" && field.Key != "memberno" && field.Key != "logcount" && field.Key != "friends" )
+							data.Append( Element( field.Key, field.Value ) );
+					}
+					if( data.Length > 0 )
+						xml.Append( "<userdata>" ).Append( data ).Append( "</userdata>" );
 				}
-				if( form.ContainsKey( "ts" ) && form[ "ts" ] == "-1" && data.Length > 0 )
-					xml.Append( "<userdata>" ).Append( data ).Append( "</userdata>" );
 				return 0;
 			}
 
