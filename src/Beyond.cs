@@ -32,9 +32,9 @@ public class Beyond : MonoBehaviour {
 	}
 
 	public void Init(float duration, GameObject effectDepth) {
-		// Casting again while active adds the duration to the remaining time. OnDisable clears
-		// m_endTime, so the next cast starts from now. All times use RealTime.time.
-		if (m_endTime > 0) {
+		// Casting again while active adds the duration to the remaining time; a cast after the
+		// end time, even while the closing effect plays, starts from now. All times use RealTime.time.
+		if (m_endTime > RealTime.time) {
 			m_endTime += duration;
 		}
 		else {
@@ -52,6 +52,7 @@ public class Beyond : MonoBehaviour {
 		m_goTriggerBall.gameObject.SetActive(false);
 		m_goTriggerBallPair.gameObject.SetActive(false);
 
+		StopCoroutine("CoDisableEffect");
 		StopCoroutine("PlayCreateEffect");
 		StartCoroutine("PlayCreateEffect");
 

@@ -156,11 +156,11 @@ public class NetworkManagerBase : MonoBehaviour
                         code == -9999)
                     {
                         ResponseFail(code);
-                        m_success = true;
+                        m_success = false;
                     }
                     else
                     {
-                        m_success = false;
+                        m_success = true;
                         m_waitingServerResponse = true;
                     }
                 }

@@ -84,10 +84,6 @@ public class ProtocolManager : MonoBehaviour
 				errorCode = code.ToInt();
 			}
 		}
-		else
-		{
-			net.Success();		// a failure code leaves the flag set
-		}
 
 		m_lastOk = ( error == ProtocolError.None );
 		m_lastError = error;

@@ -988,9 +988,9 @@ public class UserData : MonoBehaviour
 			int unixTime = Help.GetUnixTimeNow();
 
 			// The action code is 200 plus itemCategory (a cash purchase, -1, gives 199; a skill
-			// card pack, 1, gives 201). The price param is (int)productPrice times 100, so 4.99
-			// gives 400.
-			Inst.userLog.AddActionLog( unixTime, 200 + itemCategory, itemCategory, itemAmount, (int)productPrice * 100 ); 
+			// card pack, 1, gives 201). The price param is productPrice in cents, so 4.99
+			// gives 499.
+			Inst.userLog.AddActionLog( unixTime, 200 + itemCategory, itemCategory, itemAmount, (int)System.Math.Round( productPrice * 100 ) ); 
 			Inst.userLog.Save();
 
 			SaveServerActionLog();

@@ -286,6 +286,11 @@ public class BoardTests
 		Assert.True(beyond.isPlaying);
 		Engine.RunFrames(20);
 		Assert.False(beyond.isPlaying);
+		// Cast again while the closing effect plays: a full new time.
+		Engine.RunFrames(20);
+		slot.UseSkill(0);
+		Engine.RunFrames(240);
+		Assert.True(beyond.isPlaying && beyond.gameObject.activeSelf);
 	}
 
 	static void FillBoard(GameSlot slot)

@@ -35,6 +35,7 @@ public class UserDataTests
 		TestGame.Restart();
 		user = UserData.Inst;
 		Assert.Equal(40, user.coin);
+		Assert.Equal(40, user.achievement.GetProgress(Const.AchievementType.Coin));
 		Assert.Equal(4, user.GetSkillSlot(0));
 		Assert.Equal("Kim", user.nickName);
 		Assert.Equal(key, NetworkManager.Inst.userKey);	// the same device keeps its account
@@ -109,7 +110,7 @@ public class UserDataTests
 		user.SetStageClear(7);
 		Assert.EndsWith(",90,7,0,0", LastLog());
 		user.TrackPurchase("gem_1", "USD", 4.99, -1, 10, 0);
-		Assert.EndsWith(",199,-1,10,400", LastLog());
+		Assert.EndsWith(",199,-1,10,499", LastLog());
 		// A game result: one action log, then one game log per filled seat.
 		GameUserInfo[] seats = { new GameUserInfo(0, 0, 0, true, "Me", "KR", 1650, new[] { 1, 4, 7 }, new[] { 1, 2, 3 }),
 			new GameUserInfo(1), new GameUserInfo(2, 1, 1, false, "AI", "KR", 900, new[] { 2, 3, 4 }, new[] { 1, 1, 1 }), new GameUserInfo(3) };
@@ -327,6 +328,7 @@ public class UserDataTests
 		Assert.StartsWith("sess", session);
 		GetFriend(null);
 		Assert.Equal(ProtocolError.None, s_error);
+		Assert.True(net.Success());
 		Assert.Equal(session, GameGlobalManager.Instance.GetSessionCookie());
 		GetFriend("badxml");
 		Assert.Equal(ProtocolError.Err_WWWXml, s_error);
@@ -337,6 +339,7 @@ public class UserDataTests
 		GetFriend(null);
 		Assert.Equal(ProtocolError.Err_ResponseFail, s_error);
 		Assert.Equal(-1, s_code);
+		Assert.False(net.Success());
 		net.userKey = key;
 		net.StartCoroutine(net.Send(new Post("nothing.php"), null));
 		TestGame.Until(() => !net.IsWaiting);
