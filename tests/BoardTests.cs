@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: balls and skills on the game board of an AI training game started from the lobby.
+// Balls and skills on the game board of an AI training game started from the lobby.
 public class BoardTests
 {
 	// The lobby's training start (FFA2) as a player clicks it; skills given replace the player's three, at level 1.

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the lobby menu and the PvP page, driven from the start as a player's clicks would.
+// The lobby menu and the PvP page, driven from the start as a player's clicks would.
 public class LobbyTests
 {
 	static bool On(string name) { return TestGame.Find(name).activeSelf; }

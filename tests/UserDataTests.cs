@@ -4,7 +4,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the saved user data and its sync with the web API stand-in, from the program's start.
+// The saved user data and its sync with the web API stand-in, from the program's start.
 public class UserDataTests
 {
 	static Dictionary<string, string> Server() { return TestGame.server.GetUser(NetworkManager.Inst.userKey); }
