@@ -114,7 +114,7 @@ public class Ball : MonoBehaviour {
 
 		// Captured once so each Init can restore the sprite tint, whatever colour a previous use
 		// left on it.
-		originColor = m_goBallSprite.color;
+		m_originColor = m_goBallSprite.color;
 	}
 
 	public void SetUserBall(UserBall userBall) {
@@ -139,7 +139,7 @@ public class Ball : MonoBehaviour {
 		m_goBallSprite.spriteName = csv.ballSpriteName;
 		m_goBallSprite.SetDimensions(csv.size, csv.size);
 		m_goBallSprite.transform.localRotation = Quaternion.identity;
-		m_goBallSprite.color = originColor;
+		m_goBallSprite.color = m_originColor;
 
 		// 콜라이더
 		for(int i = 0; i < m_colliderList.Length; ++i) {
@@ -190,10 +190,8 @@ public class Ball : MonoBehaviour {
 
 		m_lastCollisionWallPos = Vector3.zero;
 
-		float speed = m_speed;
-
 		m_rigid.velocity = Vector2.zero;
-		m_rigid.AddForce(force * speed);
+		m_rigid.AddForce(force * m_speed);
 		m_shotForce = force;
 
 		// 아이언 볼발사 방향 각도에 맞춰서 회전하도록
@@ -414,5 +412,5 @@ public class Ball : MonoBehaviour {
 		m_previewIdx = idx;
 	}
 
-	private Color originColor = Color.white;
+	private Color m_originColor = Color.white;
 }

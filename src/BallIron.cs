@@ -41,8 +41,8 @@ public class BallIron : Ball {
 		m_goTrail.Clear();
 	}
 
-	public override void Shot(Vector2 force, int ballIdx, bool isMySelf) {
-		base.Shot(force, ballIdx, isMySelf);
+	public override void Shot(Vector2 force, int ballIdx, bool checkCollisionCount) {
+		base.Shot(force, ballIdx, checkCollisionCount);
 
 		m_goTrail.Clear();
 

@@ -24,11 +24,11 @@ public class Beyond : MonoBehaviour {
 
 	private float m_endTime;
 
-	private bool triggerLock;
+	private bool m_triggerLock;
 
 	private void OnDisable() {
 		m_endTime = 0f;
-		triggerLock = false;
+		m_triggerLock = false;
 	}
 
 	public void Init(float duration, GameObject effectDepth) {
@@ -49,8 +49,8 @@ public class Beyond : MonoBehaviour {
 			Const.Inst.LoadEffect(Const.EffectType.SkillBeyondFlash, m_effectParentPair, effectDepth, out m_goEffectCreatePair);
 		}
 
-		m_goTriggerBall.gameObject.SetActive(false);
-		m_goTriggerBallPair.gameObject.SetActive(false);
+		m_goTriggerBall.SetActive(false);
+		m_goTriggerBallPair.SetActive(false);
 
 		StopCoroutine("CoDisableEffect");
 		StopCoroutine("PlayCreateEffect");
@@ -92,7 +92,7 @@ public class Beyond : MonoBehaviour {
 			// 공에 블랙홀에 맞았다는 정보 전송
 			ball.CollideBlackhole();
 
-			if (!triggerLock) {
+			if (!m_triggerLock) {
 				// 이펙트
 				StartCoroutine("PlayTriggerEffect");
 			}
@@ -101,9 +101,9 @@ public class Beyond : MonoBehaviour {
 
 	IEnumerator PlayTriggerEffect() {
 
-		// triggerLock holds for the 0.1 second flash, so overlapping triggers do not start a
+		// m_triggerLock holds for the 0.1 second flash, so overlapping triggers do not start a
 		// second one.
-		triggerLock = true;
+		m_triggerLock = true;
 		m_goTriggerBall.SetActive(true);
 		m_goTriggerBallPair.SetActive(true);
 
@@ -111,12 +111,12 @@ public class Beyond : MonoBehaviour {
 
 		m_goTriggerBall.SetActive(false);
 		m_goTriggerBallPair.SetActive(false);
-		triggerLock = false;
+		m_triggerLock = false;
 	}
 
 	void LateUpdate() {
 		if (m_endTime > 0f) {
-			float seconds = (float)(m_endTime - RealTime.time);
+			float seconds = m_endTime - RealTime.time;
 			// m_isPlaying makes this fire once per activation.
 			if (seconds <= 0 && m_isPlaying) {
 				m_isPlaying = false;

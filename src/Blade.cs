@@ -67,9 +67,9 @@ public class Blade : MonoBehaviour {
 		// and 2.
 		int startY = 1 - m_lineCount / 2;
 		for(int i = 0; i < m_lineCount; ++i) {
-			for(int x = 0; x < 7; ++x) {
+			for(int x = 0; x < GameValue.BBTAN_BLOCK_COUNT_X; ++x) {
 				int y = startY+i+x;
-				if(y < 0 || y >= 9) {
+				if(y < 0 || y >= GameValue.BBTAN_BLOCK_COUNT_Y) {
 					continue;
 				}
 				m_blockList.SetBlockDiscountPercent(x, y, m_percent, false);

@@ -72,7 +72,7 @@ public class UFO : MonoBehaviour
                 continue;
             }
 
-            m_attackLineX.Add(attackLineX[i]);
+            m_attackLineX.Add(x);
         }
 
         m_percent = percent;
@@ -147,7 +147,7 @@ public class UFO : MonoBehaviour
 
             // Runs 1.22 + 0.3 + 0.2 + 0.3 = 2.02 s after PlayUFO starts and discounts rows 0 to 8
             // of each chosen column.
-            for (int y = 0; y < 9; y++)
+            for (int y = 0; y < GameValue.BBTAN_BLOCK_COUNT_Y; y++)
             {
                 m_blockList.SetBlockDiscountPercent(x, y, m_percent, false);
             }
