@@ -19,8 +19,8 @@ public class GCMManager : MonoBehaviour
 		if(Instance == null)
 			Instance = this;
 		
-		using (AndroidJavaClass _jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-			m_curActivity = _jc.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			m_curActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 	
 	void OnDestroy()

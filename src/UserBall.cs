@@ -184,7 +184,7 @@ public class UserBall : MonoBehaviour
 
     void AddBallGameObject(int count)
     {
-        for (int ballCount = 0; ballCount < count; ballCount++)
+        for (int i = 0; i < count; i++)
         {
             var go = NGUITools.AddChild(m_parentBall, m_prefabBall);
 
@@ -526,11 +526,11 @@ public class UserBall : MonoBehaviour
     {
         if (count == 0)
         {
-            m_goBallCount.gameObject.SetActive(false);
+            m_goBallCount.SetActive(false);
         }
         else
         {
-            m_goBallCount.gameObject.SetActive(true);
+            m_goBallCount.SetActive(true);
             m_goBallCountLabel.SetParam(count);
         }
     }
@@ -617,15 +617,15 @@ public class UserBall : MonoBehaviour
             ball.trans.localRotation = Quaternion.identity;
             ball.gameObject.SetActive(true);
 
-            SkillData _skillData = null;
+            SkillData skillData = null;
             // Only GuardBlock skill data is passed to bonus balls; for every other skill they get
             // none.
             if(currSkillData != null && currSkillData.skillType == Const.SkillType.GuardBlock)
             {
-                _skillData = currSkillData;
+                skillData = currSkillData;
             }
 
-            ball.Init(ballInfo, ballPower, _skillData, m_ballSpeedScale);
+            ball.Init(ballInfo, ballPower, skillData, m_ballSpeedScale);
             ball.ShotRandomForce(m_shotBallIdx, m_checkCollisionCount);
 
             // Runs for every bonus ball after its random shot; normal volleys never call it.
