@@ -110,8 +110,8 @@ public class PageMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// During the early tutorial steps, button 2 is hidden and button 5 is shown; Complete reverses
-	/// this. An unlisted step only logs an error and leaves the buttons as they are.
+	/// During the early tutorial steps, the PVP button is hidden and the Tutorial button is shown;
+	/// Complete reverses this. An unlisted step only logs an error and leaves the buttons as they are.
 	/// </summary>
 	public void InitTutorialUI()
 	{
@@ -124,8 +124,8 @@ public class PageMenu : MonoBehaviour
 		case Const.TutorialStep.LobbySkillLevelUp:
 		case Const.TutorialStep.GamePlay02:
 		case Const.TutorialStep.LobbyRewardWait02:
-			m_goButton[2].gameObject.SetActive( false );
-			m_goButton[5].gameObject.SetActive( true );
+			m_goButton[ (int)LobbyStage.Page.PVP ].gameObject.SetActive( false );
+			m_goButton[ (int)LobbyStage.Page.Tutorial ].gameObject.SetActive( true );
 
 			for( int i=0; i<m_goButton.Length; i++ )
 			{
@@ -136,8 +136,8 @@ public class PageMenu : MonoBehaviour
 			break;
 
 		case Const.TutorialStep.LobbyRewardOk_MoveSkill:
-			m_goButton[2].gameObject.SetActive( false );
-			m_goButton[5].gameObject.SetActive( true );
+			m_goButton[ (int)LobbyStage.Page.PVP ].gameObject.SetActive( false );
+			m_goButton[ (int)LobbyStage.Page.Tutorial ].gameObject.SetActive( true );
 
 			LobbyStage.Page targetPage = LobbyStage.Page.Skill;
 			for( int i=0; i<m_goButton.Length; i++ )
@@ -151,21 +151,21 @@ public class PageMenu : MonoBehaviour
 			break;
 
 		case Const.TutorialStep.LobbySkillLevelUpOk_MoveTutorial:
-			m_goButton[2].gameObject.SetActive( false );
-			m_goButton[5].gameObject.SetActive( true );
+			m_goButton[ (int)LobbyStage.Page.PVP ].gameObject.SetActive( false );
+			m_goButton[ (int)LobbyStage.Page.Tutorial ].gameObject.SetActive( true );
 
-			LobbyStage.Page targetPage3 = LobbyStage.Page.Tutorial;
+			LobbyStage.Page tutorialPage = LobbyStage.Page.Tutorial;
 			for( int i=0; i<m_goButton.Length; i++ )
 			{
 				m_goButton[i].SetSelected( false );
-				m_goButton[i].SetEnable( i == (int)targetPage3 );
-				m_goButton[i].SetShowEffect( i == (int)targetPage3 );
+				m_goButton[i].SetEnable( i == (int)tutorialPage );
+				m_goButton[i].SetShowEffect( i == (int)tutorialPage );
 			}
 			break;
 
 		case Const.TutorialStep.Complete:
-			m_goButton[2].gameObject.SetActive( true );
-			m_goButton[5].gameObject.SetActive( false );
+			m_goButton[ (int)LobbyStage.Page.PVP ].gameObject.SetActive( true );
+			m_goButton[ (int)LobbyStage.Page.Tutorial ].gameObject.SetActive( false );
 
 			for( int i=0; i<m_goButton.Length; i++ )
 			{

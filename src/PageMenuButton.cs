@@ -56,9 +56,9 @@ public class PageMenuButton : MonoBehaviour
 
 		if( UserData.Inst.dynamic.isTutorial == false )
 		{
-			// The page with value 0 shows a badge while coin card packs remain; the Skill page
+			// The CardPack page shows a badge while coin card packs remain; the Skill page
 			// shows one while a new skill is flagged.
-			if( (int)m_page == 0 )
+			if( m_page == LobbyStage.Page.CardPack )
 				isNew = UserData.Inst.dynamic.cardPackCoinLeftCount > 0;       
 			else if( m_page == LobbyStage.Page.Skill )
 				isNew = UserData.Inst.userStuff.isNewSkill;

@@ -394,7 +394,7 @@ public class PagePVP : PageListPage
 
 		// AI Info
 		CSVAILevelInfo aiInfo = null;
-		if( (int)UserData.Inst.dynamic.tutorialStep == 0 )
+		if( UserData.Inst.dynamic.tutorialStep == Const.TutorialStep.GamePlay01 )
 		{
 			aiInfo = CSVManager.Inst.GetAILevelInfo( CSVAILevelInfo.Key.Tutorial01 );
 		}
@@ -429,7 +429,7 @@ public class PagePVP : PageListPage
 		int[] slotIdxOthers = GameSlotType.Inst.GetGameOtherSlotIdx( slotType, teamIdxs[playerSlotIdx] );
 		bool hasOptionCSV = false;
 		// Counts non-player seats (0 to 2); it indexes slotIdxOthers and the PVPAI nicknames.
-		int lopi = 0;
+		int otherIdx = 0;
 
 		for( int i=0; i<4; i++ )
 		{
@@ -453,16 +453,16 @@ public class PagePVP : PageListPage
 			}
 			else
 			{
-				int estimatedSlotIdx = slotIdxOthers[ lopi ];
+				int otherSlotIdx = slotIdxOthers[ otherIdx ];
 				// For example, if slotIdxOthers is {0,1,2}, the second seat goes to index 2.
-				int estimatedTurnIdx = estimatedSlotIdx + 1;
+				int otherTurnIdx = otherSlotIdx + 1;
 
 				// For example, with slotCount 2, only seat 1 gets an AI, and seats 2 and 3 get
 				// placeholder entries.
 				if( i < slotCount )
 				{
 					// Other Slot and Used Slot
-					SkillData[] skillDatas = GameStage.Inst.gameSlotOthers[estimatedSlotIdx].InitAILevelInfo( aiInfo, hasOptionCSV == false );
+					SkillData[] skillDatas = GameStage.Inst.gameSlotOthers[otherSlotIdx].InitAILevelInfo( aiInfo, hasOptionCSV == false );
 					int[] skillIds = new int[3];
 					int[] skillLevels = new int[3];
 					for( int ii=0; ii<3; ii++ )
@@ -479,7 +479,7 @@ public class PagePVP : PageListPage
 					string nickName = string.Empty;
 					int eloNum = 0;
 					string countryCode = "none";
-					if( (int)UserData.Inst.dynamic.tutorialStep == 0 )
+					if( UserData.Inst.dynamic.tutorialStep == Const.TutorialStep.GamePlay01 )
 					{
 						nickName = Const.Inst.GetTutorialAINickName( 0 );
 						eloNum = AIEloNum_Tutorial[ 0 ];
@@ -503,7 +503,7 @@ public class PagePVP : PageListPage
 					}
 					else if( gameMode == GameMode.PVPAI )
 					{
-						nickName = Const.Inst.GetAINickName( lopi );
+						nickName = Const.Inst.GetAINickName( otherIdx );
 						// For example, a range of 1000 to 1400 gives every AI 1200.
 						eloNum = ( aiInfo.eloNumMin + aiInfo.eloNumMax ) / 2;
 					}
@@ -512,17 +512,17 @@ public class PagePVP : PageListPage
 						Debug.LogError( string.Format("[PagePVP] Invalid GameMode : {0}", gameMode ) );
 					}
 
-					gameUserInfos[ estimatedTurnIdx ] = new GameUserInfo( estimatedTurnIdx, -1, teamIdx,
+					gameUserInfos[ otherTurnIdx ] = new GameUserInfo( otherTurnIdx, -1, teamIdx,
 					                                       false, nickName, countryCode, eloNum,
 					                                       skillIds, skillLevels );
 				}
 				else
 				{
 					// Invalid Slot
-					gameUserInfos[ estimatedTurnIdx ] = new GameUserInfo( estimatedTurnIdx );
+					gameUserInfos[ otherTurnIdx ] = new GameUserInfo( otherTurnIdx );
 				}
 
-				lopi++;
+				otherIdx++;
 			}
 		}
 
@@ -699,18 +699,18 @@ public class PagePVP : PageListPage
 			break;
 
 		case GameSlotType.SlotType.FFA2:
-			m_goFFA2On.gameObject.SetActive( true );
-			m_goFFA2Off.gameObject.SetActive( false );
-			m_goFFA4On.gameObject.SetActive( false );
-			m_goFFA4Off.gameObject.SetActive( true );
+			m_goFFA2On.SetActive( true );
+			m_goFFA2Off.SetActive( false );
+			m_goFFA4On.SetActive( false );
+			m_goFFA4Off.SetActive( true );
 			m_currSlotTypeFFA = slotTypeFFA;
 			break;
 
 		case GameSlotType.SlotType.FFA4:
-			m_goFFA2On.gameObject.SetActive( false );
-			m_goFFA2Off.gameObject.SetActive( true );
-			m_goFFA4On.gameObject.SetActive( true );
-			m_goFFA4Off.gameObject.SetActive( false );
+			m_goFFA2On.SetActive( false );
+			m_goFFA2Off.SetActive( true );
+			m_goFFA4On.SetActive( true );
+			m_goFFA4Off.SetActive( false );
 			m_currSlotTypeFFA = slotTypeFFA;
 			break;
 
@@ -759,14 +759,14 @@ public class PagePVP : PageListPage
 		// claimed.
 		if( rewardEnableCount > 0 )
 		{
-			m_goQuest.gameObject.SetActive( false );
-			m_goQuestEnable.gameObject.SetActive( true );
+			m_goQuest.SetActive( false );
+			m_goQuestEnable.SetActive( true );
 			m_goQuestEnableCount.text = rewardEnableCount.ToString();
 		}
 		else
 		{
-			m_goQuest.gameObject.SetActive( true );
-			m_goQuestEnable.gameObject.SetActive( false );
+			m_goQuest.SetActive( true );
+			m_goQuestEnable.SetActive( false );
 		}
 	}
 	#endregion
@@ -814,9 +814,6 @@ public class PagePVP : PageListPage
 
 	private void UpdateAttend()
 	{
-		// Always true, so m_goAttendEnable is shown exactly when a reward is available, and
-		// m_goAttend only when none is.
-		bool enableAttend = true;
 		if( CSVManager.Inst.attendInfo.Count == 0 )
 		{
 			m_goAttend.SetActive( false );
@@ -829,7 +826,7 @@ public class PagePVP : PageListPage
 		if( CSVManager.Inst.attendInfo[0].startDate <= today && today <= CSVManager.Inst.attendInfo[0].endDate )
 		{
 			m_goAttend.SetActive( !UserData.Inst.userEvent.IsEnableAttendReward() );
-			m_goAttendEnable.SetActive( UserData.Inst.userEvent.IsEnableAttendReward() == enableAttend );
+			m_goAttendEnable.SetActive( UserData.Inst.userEvent.IsEnableAttendReward() );
 		}
 		else
 		{
@@ -857,26 +854,26 @@ public class PagePVP : PageListPage
 		{
 			if( UserData.Inst.dynamic.showAdLeftCount > 0 )
 			{
-				m_goShowAdEnable.gameObject.SetActive( true );
-				m_goShowAdDisable.gameObject.SetActive( false );
+				m_goShowAdEnable.SetActive( true );
+				m_goShowAdDisable.SetActive( false );
 				m_goShowAdLeftCount.SetParam( UserData.Inst.dynamic.showAdLeftCount, m_showAdLeftCountMax );
 			}
 			else
 			{
-				m_goShowAdEnable.gameObject.SetActive( false );
-				m_goShowAdDisable.gameObject.SetActive( true );
+				m_goShowAdEnable.SetActive( false );
+				m_goShowAdDisable.SetActive( true );
 				// The value is treated as seconds: 3725 gives 1 hour, 2 minutes and 5 seconds.
-				int leftHour = Help.GetTomorrowLeftTimeUtc();
-				int hour = leftHour / 60 / 60;
-				int min = leftHour / 60 % 60 ;
-				int sec = leftHour % 60;
+				int leftSeconds = Help.GetTomorrowLeftTimeUtc();
+				int hour = leftSeconds / 60 / 60;
+				int min = leftSeconds / 60 % 60 ;
+				int sec = leftSeconds % 60;
 				m_goShowAdLeftTime.SetParam( hour, min, sec );
 			}
 		}
 		else
 		{
-			m_goShowAdEnable.gameObject.SetActive( false );
-			m_goShowAdDisable.gameObject.SetActive( false );
+			m_goShowAdEnable.SetActive( false );
+			m_goShowAdDisable.SetActive( false );
 		}
 	}
 	#endregion
