@@ -198,7 +198,7 @@ public class NetworkManager : NetworkManagerBase
         yield return SendToURL(message, CallbackFunc, ServerURL);
     }
 
-    public System.Collections.IEnumerator Send(Post message, Callback CallbackFunc)
+    public IEnumerator Send(Post message, Callback CallbackFunc)
     {
         message.AddField("userkey", userKey);
         message.AddField("ts", UserData.Inst.timestamp);

@@ -202,7 +202,7 @@ public class NetworkManagerBase : MonoBehaviour
         {
             return true;
         }
-        return false; ;
+        return false;
     }
 
     public bool Success()

@@ -111,7 +111,7 @@ public class PopupManager : MonoBehaviour
 		AddNoticeSimpleText( Notice.Type.Ok, errMsg );
 	}
 
-	public void AddProtocolErroNotice( Notice.Type type, int error, int errorCode )
+	public void AddProtocolErrorNotice( Notice.Type type, int error, int errorCode )
 	{
 		string detail = string.Format( " ({0} {1})", (ProtocolError)error, errorCode );
 		AddNoticeSimpleText( type, string.Format( ExLocalization.Instance.GetString( Const.StringKey( 500 ) ), detail ) );

@@ -57,7 +57,7 @@ public class StageManager : MonoBehaviour
 
 		if( m_loginRet != (int)ProtocolState.Ok )
 		{
-			PopupManager.Inst.AddProtocolErroNotice( Notice.Type.Ok, (int)m_loginError, m_loginErrorCode );
+			PopupManager.Inst.AddProtocolErrorNotice( Notice.Type.Ok, (int)m_loginError, m_loginErrorCode );
 			yield break;
 		}
 

@@ -54,7 +54,7 @@ public class UserData : MonoBehaviour
 	/// <summary>
 	/// Pending sign-in callback; it is invoked at most once and cleared right after it fires.
 	/// </summary>
-	private CallbackPlatformSignin m_callbackPlayformSignin = null;
+	private CallbackPlatformSignin m_callbackPlatformSignin = null;
 	
 	/// <summary>
 	/// The single in-app purchase waiting to reach the market. A new PurchaseInApp is refused while
@@ -495,8 +495,7 @@ public class UserData : MonoBehaviour
 	public void Load()
 	{
 		// A missing key gives -1, which is the unsynced state.
-		int timestamp = SecurityPlayerPrefs.GetInt( "TimeStamp", -1 );
-		m_timestamp = timestamp;
+		m_timestamp = SecurityPlayerPrefs.GetInt( "TimeStamp", -1 );
 		
 		m_userStuff.Load();
 		m_account.Load();
@@ -677,13 +676,11 @@ public class UserData : MonoBehaviour
 		if( skillData == null )
 		{
 			// skillCard 목록에 새로추가된 것이니깐 리로드.
-			PageSkill pageSkillInven = PageSkill.Inst;
-			pageSkillInven.Reload();
+			PageSkill.Inst.Reload();
 		}
 		else
 		{
-			PageSkill pageSkillInven = PageSkill.Inst;
-			pageSkillInven.UpdateSkillUI( skillId );
+			PageSkill.Inst.UpdateSkillUI( skillId );
 		}
 		
 		return true;
@@ -703,8 +700,7 @@ public class UserData : MonoBehaviour
 	/// 스킬슬롯 정보 받아오기
 	public int GetSkillSlot( int index )
 	{
-		int skillId = m_dynamic.GetSkillSlot( index );
-		return skillId;
+		return m_dynamic.GetSkillSlot( index );
 	}
 	
 	public SkillData GetSkillSlotSkillData( int index )
@@ -868,10 +864,10 @@ public class UserData : MonoBehaviour
 		// count -150 gives -50, which is stored as 0.
 		int eloNum = m_pvp.eloNum + count;
 		
-		int maxEloGradeGaurdElo = Const.Inst.GetEloGradeMax( Const.EloGrade.Master );
-		if( eloNum > maxEloGradeGaurdElo )
+		int eloNumMax = Const.Inst.GetEloGradeMax( Const.EloGrade.Master );
+		if( eloNum > eloNumMax )
 		{
-			eloNum = maxEloGradeGaurdElo;
+			eloNum = eloNumMax;
 		}
 		else if( eloNum < 0 )
 		{
@@ -902,10 +898,10 @@ public class UserData : MonoBehaviour
 			m_retForAuth = true;
 			Debug.Log( "Authentication successful " + uniqueID );
 			
-			if( m_callbackPlayformSignin != null )
+			if( m_callbackPlatformSignin != null )
 			{
-				m_callbackPlayformSignin( m_retForAuth );
-				m_callbackPlayformSignin = null;
+				m_callbackPlatformSignin( m_retForAuth );
+				m_callbackPlatformSignin = null;
 			}
 		}
 	}
@@ -923,16 +919,16 @@ public class UserData : MonoBehaviour
 	{
 		m_retForAuth = false;
 
-		if( m_callbackPlayformSignin != null )
+		if( m_callbackPlatformSignin != null )
 		{
-			m_callbackPlayformSignin( m_retForAuth );
-			m_callbackPlayformSignin = null;
+			m_callbackPlatformSignin( m_retForAuth );
+			m_callbackPlatformSignin = null;
 		}
 	}
 
 	public void PlatformSignin( CallbackPlatformSignin callback )
 	{
-		m_callbackPlayformSignin = callback;
+		m_callbackPlatformSignin = callback;
 
 		// Sign-in uses the device identifier and reports success at once, so the callback runs
 		// before this method returns unless the stored ID differs.
@@ -957,7 +953,6 @@ public class UserData : MonoBehaviour
 
 	public void PlatformLeaderBoard( long score, string leaderboard )
 	{
-		string authKey = string.Empty;
 	}
 
 	public void PlatformLeaderBoardShow( string leaderboard = null )
@@ -1106,8 +1101,6 @@ public class UserData : MonoBehaviour
 			
 			for( ii = 0; ii < 4; ii++ )
 			{
-				int stype = ( (int)slotType ) + ( 10 * gameUserInfo[ ii ].teamIdx );
-				
 				// Empty seats are skipped; each filled seat logs its Elo and three skill slots, so
 				// skillId and skillLevel need three entries.
 				if( gameUserInfo[ ii ].isEmpty )
@@ -1295,7 +1288,7 @@ public class UserData : MonoBehaviour
 			break;
 			
 		default:
-			Debug.LogError( "[CallbackSaveFriend] Invalid Ret : " + ret );
+			Debug.LogError( "[CallbackSaveStage] Invalid Ret : " + ret );
 			break;
 		}
 	}
@@ -1336,7 +1329,7 @@ public class UserData : MonoBehaviour
 	}
 
 	/// 실행 - 접속 중 Connect(1), Disconnect(2)
-	public void ConnectLog( bool ConnectFalg )
+	public void ConnectLog( bool connected )
 	{
 		if( !m_isLoad )
 		{
@@ -1348,7 +1341,7 @@ public class UserData : MonoBehaviour
 		{
 			int unixTime = Help.GetUnixTimeNow();
 			// Action 10 with param 1 for connect and 2 for disconnect.
-			int param = ( ConnectFalg ) ? 1 : 2;
+			int param = ( connected ) ? 1 : 2;
 			Inst.userLog.AddActionLog( unixTime, 10, param, 0, 0 ); 
 		}
 	}
@@ -1442,7 +1435,7 @@ public class UserData : MonoBehaviour
 			PopupManager.Inst.CloseLoading();
 
 			m_csvPurchaseTarget = null;
-			PopupManager.Inst.AddProtocolErroNotice( Notice.Type.Ok, (int)error, errorCode );
+			PopupManager.Inst.AddProtocolErrorNotice( Notice.Type.Ok, (int)error, errorCode );
 		}
 	}
 
