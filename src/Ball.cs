@@ -28,7 +28,6 @@ public class Ball : MonoBehaviour {
 	public Const.SkillType currSkillType {
 		get{ return m_currSkillData == null ? Const.SkillType.None : m_currSkillData.skillType; }
 	}
-	private Transform m_trans;
 	private Transform m_transBallSprite;
 	public GameObject m_goColliderWithBlockBoxGuard;
 	public int ballIdx{ get{ return m_ballIdx; } }
@@ -100,7 +99,6 @@ public class Ball : MonoBehaviour {
 		m_ignoreCollisionWallBottom = true;
 		m_goColliderWithBlockBoxGuard.SetActive(false);
 
-		m_trans = transform;
 		m_transBallSprite = m_goBallSprite.transform;
 
 		// 케시
@@ -388,7 +386,7 @@ public class Ball : MonoBehaviour {
 		if(currSkillType == Const.SkillType.JumpBall) {
 			// JumpBall colliders are switched back on once the ball rises past this fixed local
 			// height, and the UserBall is notified on every step while the ball stays above it.
-			if(m_trans.localPosition.y >= 1037) {
+			if(m_transform.localPosition.y >= 1037) {
 				SetCollisionEnable(true);
 				m_userBall.CheckGuideBarJumpBallEnable(m_ballIdx);
 			}

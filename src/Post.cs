@@ -81,9 +81,7 @@ public class Post
         if (encrypt)
         {
             string originData = GetAllParams();
-            string encryptData = string.Empty;
-
-            encryptData = Encrypt.AESEnc(originData);
+            string encryptData = Encrypt.AESEnc(originData);
 
             if (showEncryptedParam)
             {
