@@ -136,9 +136,9 @@ public class NetworkManagerBase : MonoBehaviour
                 {
                     if (m_www.responseHeaders.ContainsKey("SET-COOKIE") == true)
                     {
-                        string ps2 = m_www.responseHeaders["SET-COOKIE"];
+                        string receivedCookie = m_www.responseHeaders["SET-COOKIE"];
                         Debug.Log("Cookie received");
-                        GameGlobalManager.Instance.SetSessionCookie(ps2);
+                        GameGlobalManager.Instance.SetSessionCookie(receivedCookie);
                     }
 
                     int code = m_xmlDoc.GetInnerValue("response/code").ToInt();
